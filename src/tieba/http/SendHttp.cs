@@ -95,7 +95,7 @@ namespace tieba.http
         {
             HttpClient client = new HttpClient();
             HttpResponseMessage response = await client.GetAsync("https://site.example");
-            Console.WriteLine(response.Content);
+            Console.WriteLine(await response.Content.ReadAsStringAsync());
         }
         public static async Task<Dictionary<string, string>> getForumListAsync(string BDUSS)
         {

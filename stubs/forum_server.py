@@ -1,9 +1,10 @@
 """Stand-in for the forum server that SendHttp talks to; not the real service.
 
-Reached as an HTTP proxy (http_proxy=http://127.0.0.1:PORT), so each request line
-carries SendHttp's whole URL. Usage: python3 stubs/forum_server.py PORT [ACCOUNTS_JSON]
+Reached as an HTTP proxy (https_proxy=http://127.0.0.1:PORT). SendHttp speaks HTTPS, so each
+call comes as a CONNECT, then TLS with stubs/cert.pem and stubs/key.pem, which the README makes.
+Usage: python3 stubs/forum_server.py PORT [ACCOUNTS_JSON]
 """
-import hashlib, json, os, sys, threading
+import hashlib, json, os, ssl, sys, threading
 from http.cookies import SimpleCookie
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import urlsplit
@@ -53,6 +54,8 @@ def forum_sign(form):
 
 
 class Handler(BaseHTTPRequestHandler):
+    protocol_version = 'HTTP/1.1'
+
     def reply(self, code, obj):
         data = json.dumps(obj, ensure_ascii=False).encode('utf-8')
         self.send_response(code)
@@ -81,8 +84,18 @@ class Handler(BaseHTTPRequestHandler):
         self.reply(200, action(form))
 
 
+class Proxy(BaseHTTPRequestHandler):
+    def do_CONNECT(self):
+        self.send_response(200)
+        self.end_headers()
+        Handler(tls.wrap_socket(self.connection, server_side=True), self.client_address, self.server)
+        self.close_connection = True
+
+
 if __name__ == '__main__':
     path = sys.argv[2] if len(sys.argv) > 2 else os.path.join(os.path.dirname(__file__), 'accounts.json')
     with open(path, encoding='utf-8') as f:
         accounts = json.load(f)
-    ThreadingHTTPServer(('127.0.0.1', int(sys.argv[1])), Handler).serve_forever()
+    tls = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
+    tls.load_cert_chain(*(os.path.join(os.path.dirname(__file__), name) for name in ('cert.pem', 'key.pem')))
+    ThreadingHTTPServer(('127.0.0.1', int(sys.argv[1])), Proxy).serve_forever()

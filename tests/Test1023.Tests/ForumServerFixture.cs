@@ -10,7 +10,7 @@ using Xunit;
 namespace Test1023.Tests
 {
     /// <summary>
-    /// Starts stubs/forum_server.py with the test's own accounts and points http_proxy at it.
+    /// Starts stubs/forum_server.py with the test's own accounts and points https_proxy at it.
     /// </summary>
     public class ForumServerFixture : IDisposable
     {
@@ -46,7 +46,7 @@ namespace Test1023.Tests
                     Thread.Sleep(100);
                 }
             }
-            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+            Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:" + port);
         }
 
         public void Dispose()

@@ -46,7 +46,7 @@ namespace tieba.http
             datas.Add("fid", fid);
             datas.Add("tbs", tbs);
             // Built-in codes can reach this method, so a changed endpoint means changing the code.
-            String url = "http://c.tieba.baidu.com/c/c/forum/sign";
+            String url = "https://c.tieba.baidu.com/c/c/forum/sign";
 
             string temp = Encrypt.encryptSign(datas);
             HttpClient httpClient = new HttpClient();
@@ -78,7 +78,7 @@ namespace tieba.http
         /// </summary>
         public static async Task<String> getTbsAsync(string BDUSS)
         {
-            var site = new Uri("http://tieba.baidu.com");
+            var site = new Uri("https://tieba.baidu.com");
             var cookieStore = new CookieContainer();
             var handler = new HttpClientHandler() { CookieContainer = cookieStore };
             var client = new HttpClient(handler);
@@ -86,6 +86,7 @@ namespace tieba.http
             cookieStore.Add(site, new Cookie("BDUSS", BDUSS));
             var httpResponseMessage = await client.GetAsync("/dc/common/tbs");
             String TbsStr = await httpResponseMessage.Content.ReadAsStringAsync();
+            client.Dispose();
             JObject tbsObj = (JObject)JsonConvert.DeserializeObject(TbsStr.ToString());
             String tbs = tbsObj["tbs"].ToString();
             return tbs;
@@ -96,6 +97,7 @@ namespace tieba.http
             HttpClient client = new HttpClient();
             HttpResponseMessage response = await client.GetAsync("https://site.example");
             Console.WriteLine(await response.Content.ReadAsStringAsync());
+            client.Dispose();
         }
         public static async Task<Dictionary<string, string>> getForumListAsync(string BDUSS)
         {
@@ -111,7 +113,7 @@ namespace tieba.http
             datas.Add("page_size", pageSize.ToString());
             datas.Add("_client_version", "9.8.8.7");
             datas.Add("page_no", pageNo.ToString());
-            String url = "http://c.tieba.baidu.com/c/f/forum/like";
+            String url = "https://c.tieba.baidu.com/c/f/forum/like";
             HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Add("User-Agent", "bdtb for Android 9.8.8.7");
             client.DefaultRequestHeaders.Add("Host", "c.tieba.baidu.com");
@@ -153,6 +155,7 @@ namespace tieba.http
                 }
             }
 
+            client.Dispose();
             return forums;
         }
 

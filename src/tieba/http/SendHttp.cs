@@ -1,12 +1,10 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
-using System.Windows.Forms;
 using tieba.util;
 using Test1023;
 
@@ -87,9 +85,8 @@ namespace tieba.http
             var httpResponseMessage = await client.GetAsync("/dc/common/tbs");
             String TbsStr = await httpResponseMessage.Content.ReadAsStringAsync();
             client.Dispose();
-            JObject tbsObj = (JObject)JsonConvert.DeserializeObject(TbsStr.ToString());
-            String tbs = tbsObj["tbs"].ToString();
-            return tbs;
+            JObject tbsObj = (JObject)JsonConvert.DeserializeObject(TbsStr);
+            return tbsObj["tbs"].ToString();
 
         }
         public static async Task getAsync()

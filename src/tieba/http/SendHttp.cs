@@ -46,13 +46,13 @@ namespace tieba.http
             // Built-in codes can reach this method, so a changed endpoint means changing the code.
             String url = "https://c.tieba.baidu.com/c/c/forum/sign";
 
-            string temp = Encrypt.encryptSign(datas);
+            string body = Encrypt.encryptSign(datas);
             HttpClient httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Add("User-Agent", "bdtb for Android 9.8.8.7");
             httpClient.DefaultRequestHeaders.Add("Host", "c.tieba.baidu.com");
             // The body is posted as StringContent with its default content type, not as
             // form-urlencoded, and values are not URL-escaped.
-            var httpResponseMessage = await httpClient.PostAsync(url, new StringContent(temp));
+            var httpResponseMessage = await httpClient.PostAsync(url, new StringContent(body));
             response = await httpResponseMessage.Content.ReadAsStringAsync();
             httpClient.Dispose();
             JObject responseObj = (JObject)JsonConvert.DeserializeObject(response);
@@ -120,8 +120,8 @@ namespace tieba.http
                 // moves to the next.
                 datas["page_no"] = pageNo++.ToString();
                 // The sign is recomputed each pass because page_no changes.
-                string fString = Encrypt.encryptSign(datas);
-                var httpResponseMessage = await client.PostAsync(url, new StringContent(fString));
+                string body = Encrypt.encryptSign(datas);
+                var httpResponseMessage = await client.PostAsync(url, new StringContent(body));
                 string response = await httpResponseMessage.Content.ReadAsStringAsync();
                 JObject responseObj = (JObject)JsonConvert.DeserializeObject(response);
                 if (responseObj["error_code"].ToString() == "0")
@@ -163,15 +163,15 @@ namespace tieba.http
         /// <returns></returns>
         private static Dictionary<String, String> getNameAndId(JArray forums)
         {
-            Dictionary<String, String> forum1 = new Dictionary<String, String>();
+            Dictionary<String, String> namesAndIds = new Dictionary<String, String>();
             if (forums == null)
-                return forum1;
+                return namesAndIds;
             for (int i = 0; i < forums.Count; i++)
             {
                 // Keys are forum names. Add throws if a name repeats within one array.
-                forum1.Add(forums[i]["name"].ToString(), forums[i]["id"].ToString());
+                namesAndIds.Add(forums[i]["name"].ToString(), forums[i]["id"].ToString());
             }
-            return forum1;
+            return namesAndIds;
         }
     }
 }

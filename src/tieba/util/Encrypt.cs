@@ -14,23 +14,23 @@ namespace tieba.util
         //将字典排序后拼接字符串加密
         public static string encryptSign(SortedDictionary<string, string> datas)
         {
-            StringBuilder sb0 = new StringBuilder();
-            StringBuilder sb1 = new StringBuilder();
+            StringBuilder signInput = new StringBuilder();
+            StringBuilder body = new StringBuilder();
             foreach (KeyValuePair<string, string> parameterPair in datas)
             {
 
-                sb0.Append(parameterPair.Key).Append("=").Append(parameterPair.Value);
-                sb1.Append(parameterPair.Key).Append("=").Append(parameterPair.Value).Append("&");
+                signInput.Append(parameterPair.Key).Append("=").Append(parameterPair.Value);
+                body.Append(parameterPair.Key).Append("=").Append(parameterPair.Value).Append("&");
 
             }
             // The fixed suffix is hashed with the pairs but never sent; changing it changes every
             // sign value.
-            sb0.Append("tiebaclient!!!");
-            string signBody = MD5Encrypt(sb0.ToString(), new UTF8Encoding());
+            signInput.Append("tiebaclient!!!");
+            string signBody = MD5Encrypt(signInput.ToString(), new UTF8Encoding());
             // The sign goes last, after the trailing '&' of the final pair, and is not part of its
             // own hash input.
-            sb1.Append("sign").Append("=").Append(signBody);
-            return sb1.ToString();
+            body.Append("sign").Append("=").Append(signBody);
+            return body.ToString();
         }
         /// <summary>
         /// 传入明文返回大写的Md5加密数据
